@@ -95,11 +95,11 @@ namespace LoyaltyBlueService
                 case "CardIsActivated":
                     return card == null ? "1|card not found" : "0|" + YN(card.Activated);
                 case "CheckDupCitizenID":
-                    return "0|" + YN(cards.Values.Any(c => c.Activated && c.CitizenID == q["CitizenID"]));
+                    return "0|" + YN(CitizenIDHeld(q["CitizenID"]));
                 case "CardActivate":
                     if (card == null) return "1|card not found";
                     if (card.Activated) return "1|card already activated";
-                    if (cards.Values.Any(c => c.Activated && c.CitizenID == q["CitizenID"])) return "1|citizen ID already holds a card";
+                    if (CitizenIDHeld(q["CitizenID"])) return "1|citizen ID already holds a card";
                     card.Activated = true;
                     card.CitizenID = q["CitizenID"];
                     card.PhoneNo = q["PhoneNo"];
@@ -150,6 +150,11 @@ namespace LoyaltyBlueService
                 default:
                     return "1|unknown method";
             }
+        }
+
+        bool CitizenIDHeld(string szCitizenID)
+        {
+            return cards.Values.Any(c => c.Activated && c.CitizenID == szCitizenID);
         }
 
         string CardNoByPhone(string szPhoneNo)
