@@ -39,7 +39,7 @@ namespace FrontCaldaLiaService
                 using (WebClient wc = new WebClient())
                 {
                     // Decode the reply as UTF-8 so that non-ASCII text in it survives.
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     // This call blocks the calling thread until the reply arrives or the request
                     // fails. A new client is created and disposed on each call, so no state is
                     // shared between calls.
@@ -63,7 +63,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -85,7 +85,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -103,7 +103,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -121,7 +121,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -139,7 +139,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -159,7 +159,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -179,7 +179,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -202,7 +202,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -224,7 +224,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
@@ -247,7 +247,7 @@ namespace FrontCaldaLiaService
             {
                 using (WebClient wc = new WebClient())
                 {
-                    wc.Encoding = System.Text.Encoding.UTF8;
+                    wc.Encoding = Encoding.UTF8;
                     return wc.DownloadString(szWsUrl_BlueService + szFormat);
                 }
             }
