@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using System.Web;
 using System.Net;
 
 namespace FrontCaldaLiaService
