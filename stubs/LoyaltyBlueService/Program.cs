@@ -20,7 +20,7 @@ namespace LoyaltyBlueService
 
         class Card { public string Point, CitizenID, PhoneNo; public bool Activated; }
         // State is "P" pending, "C" committed or "V" void.
-        class Trans { public int TransID, BatchID, RedeemLoyalty; public string MID, TID, State, InvoiceID; }
+        class Trans { public int TransID, BatchID, RedeemLoyalty; public string MID, TID, State; }
 
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, Card> cards = new Dictionary<string, Card>();
@@ -82,7 +82,7 @@ namespace LoyaltyBlueService
         {
             string szMID = q["MID"], szTID = q["TID"], szCardNo = q["CardNo"];
             int iBatchID = Int(q["BatchID"]);
-            Card card = szCardNo != null && cards.ContainsKey(szCardNo) ? cards[szCardNo] : null;
+            Card card = cards.GetValueOrDefault(szCardNo ?? "");
             Trans t;
             switch (q["Method"])
             {
@@ -122,7 +122,6 @@ namespace LoyaltyBlueService
                     t = trans.FirstOrDefault(x => x.TransID.ToString() == q["TransID"] && x.State == "P");
                     if (t == null) return "1|no pending transaction";
                     t.State = "C";
-                    t.InvoiceID = q["InvoiceID"];
                     return "0|" + t.TransID;
                 case "VoidTransPOS":
                     t = trans.FirstOrDefault(x => x.TransID.ToString() == q["TransID"] && x.State == "C");
